@@ -60,7 +60,8 @@ namespace Microsoft.DirectX.Direct3D {
         public Matrix World;
     }
 
-    public class Texture {
+    public class Texture : IDisposable {
+        public void Dispose() { }
     }
 
     public static class TextureLoader {

@@ -308,7 +308,10 @@ namespace sample_suivant {
         private void OnResetDevice(object sender, EventArgs e){
             Device dev = (Device) sender;
             // Textures are loaded again on each reset because the handler is also wired to
-            // DeviceReset. The files are looked up two folders above the startup path.
+            // DeviceReset, so the previous ones are released first. The files are looked up two
+            // folders above the startup path.
+            if (tBoite != null) tBoite.Dispose();
+            if (tFond != null) tFond.Dispose();
             tBoite = TextureLoader.FromFile(dev,
               Application.StartupPath + @"\..\..\tBoite2.bmp");
             tFond = TextureLoader.FromFile(dev,
