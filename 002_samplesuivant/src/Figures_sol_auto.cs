@@ -401,7 +401,9 @@ namespace sample_suivant {
                 // The form is shown before the device is created so that the device has a window
                 // to render into.
                 f.Show();
-                f.init_graphs();
+                // A texture that can't be loaded leaves the device in place and the window goes
+                // on; without a device there is nothing to show.
+                if (!f.init_graphs() && f.device == null) return;
                 f.SetListeCube(tetes);
                 // Manual render loop: the scene is redrawn continuously, and DoEvents keeps key
                 // and close messages flowing until the form is destroyed.
