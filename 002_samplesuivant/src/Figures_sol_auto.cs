@@ -67,7 +67,7 @@ namespace sample_suivant {
             float X_orient, Y_orient, Z_orient; // objet selon l'orientation        
             float h;
             // pour chaque orientation :
-            float nombre_max = ((float)contener.X) * ((float)contener.Y) * ((float)contener.Z);
+            float nombre_max = contener.X * contener.Y * contener.Z;
             // la dimension testée (essai d'optimisation pour placer le + d'objet possible)
             float rdx_max, rdy_max, rdz_max; // la dimension utilisé avec l'optimisation 
 
@@ -112,11 +112,11 @@ namespace sample_suivant {
                         break;
                 }
                 // l'optimisation : Reste X dans la dimension X
-                float restex = ((float)contener.X) % (X_orient);
+                float restex = contener.X % (X_orient);
                 // reste Y dans la dimension Y
-                float restey = ((float)contener.Y) % (Y_orient);
+                float restey = contener.Y % (Y_orient);
                 // reste Z dans la dimension Z
-                float restez = ((float)contener.Z) % (Z_orient);
+                float restez = contener.Z % (Z_orient);
                 // utilisation de la mémoire libre
                 h = restex * restey * restez;
                 // Strict comparison keeps the first orientation among equals. With the 100
@@ -342,13 +342,13 @@ namespace sample_suivant {
         protected override void OnKeyPress( KeyPressEventArgs e ){
             // Each key step is π/16 radians (11.25°). Q/D turn about Y and Z/S tilt about X.
             if ((e.KeyChar.CompareTo('Q') == 0)||(e.KeyChar.CompareTo('q') == 0)) 
-                    rotationY = rotationY + ((float)0.19634955);
+                    rotationY = rotationY + 0.19634955f;
             else if ((e.KeyChar.CompareTo('D') == 0)||(e.KeyChar.CompareTo('d') == 0)) 
-                    rotationY = rotationY - ((float)0.19634955);
+                    rotationY = rotationY - 0.19634955f;
             else if ((e.KeyChar.CompareTo('Z') == 0)||(e.KeyChar.CompareTo('z') == 0)) 
-                    rotationX = rotationX + ((float)0.19634955);
+                    rotationX = rotationX + 0.19634955f;
             else if ((e.KeyChar.CompareTo('S') == 0)||(e.KeyChar.CompareTo('s') == 0)) 
-                    rotationX = rotationX - ((float)0.19634955);           
+                    rotationX = rotationX - 0.19634955f;           
             // The world matrix is rebuilt after any key, including keys that change nothing.
             device.Transform.World = Matrix.RotationYawPitchRoll(rotationY,rotationX,0);
             // Character 27 is Escape.
