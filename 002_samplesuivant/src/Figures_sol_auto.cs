@@ -185,8 +185,7 @@ namespace sample_suivant {
             float XX = c.getTailleX() + c.getXpos();
             float YY = c.getTailleY() + c.getYpos();
             float ZZ = c.getTailleZ() + c.getZpos();
-            VertexBuffer vb = (VertexBuffer)sender;
-            CustomVertex[] verts = new CustomVertex[14];
+            CustomVertex[] verts = new CustomVertex[NB_SOMMETS];
             // Texture coordinates step by 0.2 in u and 0.25 in v, so each face maps to one cell of
             // a 5×4 texture layout.
             verts[0] = CreateVertex(X, YY, ZZ, 0.0f, 0.0f);
